@@ -275,10 +275,11 @@ namespace Abide_AddOn_API.Classes
                     RegistryKey rk = sw.OpenSubKey(@"Xbox\HaloCE\Recent Files", false);
                     if (rk != null)
                     {
-                        // The list follows the order the registry returns value names in, not a
-                        // sort on the "0" to "9" names. Any value in the key is included, not just
-                        // ones this class wrote.
+                        // The "0" to "9" names are sorted, so index 0 is the most recent whatever
+                        // order the registry returns them in. Any value in the key is included, not
+                        // just ones this class wrote.
                         string[] Names = rk.GetValueNames();
+                        Array.Sort(Names);
                         foreach (string s in Names)
                         {
                             string val = GetKey(@"Xbox\HaloCE\Recent Files", s).ToString();
@@ -326,6 +327,7 @@ namespace Abide_AddOn_API.Classes
                     if (rk != null)
                     {
                         string[] Names = rk.GetValueNames();
+                        Array.Sort(Names);
                         foreach (string s in Names)
                         {
                             string val = GetKey(@"Xbox\Halo2\Recent Files", s).ToString();
@@ -366,6 +368,7 @@ namespace Abide_AddOn_API.Classes
                     if (rk != null)
                     {
                         string[] Names = rk.GetValueNames();
+                        Array.Sort(Names);
                         foreach (string s in Names)
                         {
                             string val = GetKey(@"Xbox\Halo2 Beta\Recent Files", s).ToString();
@@ -406,6 +409,7 @@ namespace Abide_AddOn_API.Classes
                     if (rk != null)
                     {
                         string[] Names = rk.GetValueNames();
+                        Array.Sort(Names);
                         foreach (string s in Names)
                         {
                             string val = GetKey(@"Xbox 360\Halo3\Recent Files", s).ToString();
@@ -446,6 +450,7 @@ namespace Abide_AddOn_API.Classes
                     if (rk != null)
                     {
                         string[] Names = rk.GetValueNames();
+                        Array.Sort(Names);
                         foreach (string s in Names)
                         {
                             string val = GetKey(@"Xbox 360\Halo3 Beta\Recent Files", s).ToString();
@@ -486,6 +491,7 @@ namespace Abide_AddOn_API.Classes
                     if (rk != null)
                     {
                         string[] Names = rk.GetValueNames();
+                        Array.Sort(Names);
                         foreach (string s in Names)
                         {
                             string val = GetKey(@"Xbox 360\Halo Reach\Recent Files", s).ToString();
