@@ -149,11 +149,11 @@ namespace Abide_AddOn_API.Halo_2_Map {
 		}
 
 		/// <summary>
-		/// Evaluates as (constant - offset) + 32. For example, constant 0x1000 and offset 0x200
-		/// give 0xE00 + 0x20 = 0xE20.
+		/// Subtracts the index header offset plus 32. For example, constant 0x1000 and offset 0x200
+		/// give 0x1000 - 0x220 = 0xDE0.
 		/// </summary>
 		public int PrimaryMagic {
-			get { return mIHeader.primaryMagicConstant - mIHeader.indexHeaderOffset + 32; }
+			get { return mIHeader.primaryMagicConstant - (mIHeader.indexHeaderOffset + 32); }
 		}
 		/// <summary>
 		/// IndexEntry subtracts this from each virtual offset to get Offset.
@@ -195,6 +195,85 @@ namespace Abide_AddOn_API.Halo_2_Map {
 		#region "contructors"
 		public Halo2Map() {
 
+		}
+
+		/// <summary>
+		/// Loads the map file at FileLocation and keeps it open in IO until Dispose.
+		/// </summary>
+		public Halo2Map(string FileLocation) {
+			fileLocation = FileLocation;
+			io = new IO.HaloIO(FileLocation);
+
+			io.BaseStream.Position = 4;
+			mHeader.version = io.ReadInt32();
+			mHeader.fileSize = io.ReadInt32();
+			io.ReadInt32();
+			mHeader.indexOffset = io.ReadInt32();
+			mHeader.indexSize = io.ReadInt32();
+			mHeader.metaSize = io.ReadInt32();
+			mHeader.nonRawSize = io.ReadInt32();
+			mHeader.mapOrigin = io.ReadChars(256);
+			mHeader.build = io.ReadChars(32);
+			io.BaseStream.Position = 344;
+			mHeader.crazyOffset = io.ReadInt32();
+			mHeader.crazySize = io.ReadInt32();
+			mHeader.strings128TableOffset = io.ReadInt32();
+			mHeader.stringsCount = io.ReadInt32();
+			mHeader.stringTableSize = io.ReadInt32();
+			mHeader.stringTableIndexOffset = io.ReadInt32();
+			mHeader.stringTableOffset = io.ReadInt32();
+			io.BaseStream.Position = 408;
+			mHeader.mapName = io.ReadChars(32);
+			io.ReadInt32();
+			mHeader.scenarioPath = io.ReadChars(256);
+			io.ReadInt32();
+			mHeader.fileCount = io.ReadInt32();
+			mHeader.fileTableOffset = io.ReadInt32();
+			mHeader.fileTableSize = io.ReadInt32();
+			mHeader.filesIndex = io.ReadInt32();
+			mHeader.signature = io.ReadInt32();
+
+			io.BaseStream.Position = mHeader.indexOffset;
+			mIHeader.indexHeaderOffset = mHeader.indexOffset;
+			mIHeader.metaStart = mHeader.indexOffset + mHeader.indexSize;
+			mIHeader.primaryMagicConstant = io.ReadInt32();
+			mIHeader.tagListCount = io.ReadInt32();
+			mIHeader.objectIndexOffset = io.ReadInt32();
+			mIHeader.scenarioID = io.ReadInt32();
+			mIHeader.tagIDStart = io.ReadInt32();
+			io.ReadInt32();
+			mIHeader.objectCount = io.ReadInt32();
+			io.ReadInt32();
+
+			tags = new TAG_LIST_ENTRY[mIHeader.tagListCount];
+			for (int k = 0; k < tags.Length; k++) {
+				tags[k].tag = io.ReadChars(4);
+				tags[k].parentTag = io.ReadChars(4);
+				tags[k].grandparentTag = io.ReadChars(4);
+			}
+
+			// The object entries follow the tag list; the first one is the matg tag.
+			mIHeader.objectStart = (int)io.BaseStream.Position;
+			objects = new OBJECT_ENTRY[mIHeader.objectCount];
+			for (int k = 0; k < objects.Length; k++) {
+				objects[k].tag = io.ReadChars(4);
+				objects[k].id = io.ReadInt32();
+				objects[k].offset = io.ReadInt32();
+				objects[k].metaLength = io.ReadInt32();
+			}
+			mIHeader.matgOffset = objects[0].offset;
+
+			fileList = io.ReadStringTable(mHeader.filesIndex, mHeader.fileTableOffset, mHeader.fileCount);
+			stringIDs = io.ReadStringTable(mHeader.stringTableIndexOffset, mHeader.stringTableOffset, mHeader.stringsCount);
+			string128s = new string[mHeader.stringsCount];
+			for (int k = 0; k < string128s.Length; k++) {
+				string128s[k] = io.ReadZeroTerminatedString(mHeader.strings128TableOffset + k * 128);
+			}
+
+			indexEntries = new IndexEntry[objects.Length];
+			for (int k = 0; k < indexEntries.Length; k++) {
+				indexEntries[k] = new IndexEntry(objects[k], SecondaryMagic, fileList[k]);
+			}
 		}
 		#endregion
 
@@ -358,8 +437,9 @@ namespace Abide_AddOn_API.Halo_2_Map {
 			}
 		}
 		/// <summary>
-		/// Exact, case-sensitive four-character match, trailing spaces included. mpdt, hud#, wphi
-		/// and DECP are described in Halo2BetaMap but fall to the default here.
+		/// Exact, case-sensitive match on Class, which has its spaces dropped, so "sky " is matched
+		/// as "sky". mpdt, hud#, wphi and DECP are described in Halo2BetaMap but fall to the default
+		/// here.
 		/// </summary>
 		private string GetTypeDescription(string Type) {
 			string result = string.Empty;
@@ -374,7 +454,7 @@ namespace Abide_AddOn_API.Halo_2_Map {
 				case "spk!":
 					result = "Sound Dialoge";
 					break;
-				case "sky ":
+				case "sky":
 					result = "Sky";
 					break;
 				case "scnr":
@@ -578,7 +658,7 @@ namespace Abide_AddOn_API.Halo_2_Map {
 				case "phys":
 					result = "Physics";
 					break;
-				case "fog ":
+				case "fog":
 					result = "Cluster Fog";
 					break;
 				case "fpch":
