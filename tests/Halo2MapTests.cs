@@ -33,31 +33,8 @@ namespace Abide_AddOn_API.Tests
                     Assert.Equal(map.IndexOffset + map.IndexSize + 0x100 * k, entry.Offset);
                 }
 
-                Assert.Equal(new[]
-                {
-                    "[matg] - Match Globals 1 ",
-                    @" globals\globals 2 E1740000",
-                    "[sky] - Sky 1 ",
-                    @" scenarios\skies\sky 2 E1740001",
-                    "[bitm] - Bitmap 1 ",
-                    @" scenarios\skies\bitmaps\clouds 3 E1740002",
-                    @" scenarios\skies\bitmaps\stars 3 E1740003",
-                    "[fog] - Cluster Fog 1 ",
-                    " lone 2 E1740004",
-                }, MapWriter.Outline(map.GetTreeViewTagTypes()));
-
-                Assert.Equal(new[]
-                {
-                    "globals 1 ",
-                    " globals.matg 2 E1740000",
-                    "scenarios 1 ",
-                    " skies 1 ",
-                    "  sky.sky 2 E1740001",
-                    "  bitmaps 1 ",
-                    "   clouds.bitm 3 E1740002",
-                    "   stars.bitm 3 E1740003",
-                    "lone.fog 2 E1740004",
-                }, MapWriter.Outline(map.GetTreeViewFolder()));
+                Assert.Equal(MapWriter.ClassTree, MapWriter.Outline(map.GetTreeViewTagTypes()));
+                Assert.Equal(MapWriter.FolderTree("sky", "fog"), MapWriter.Outline(map.GetTreeViewFolder()));
             }
             finally
             {

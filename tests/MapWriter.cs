@@ -75,6 +75,42 @@ namespace Abide_AddOn_API.Tests
         }
 
         /// <summary>
+        /// The tree by class that both map types show, as Outline lists it.
+        /// </summary>
+        public static readonly string[] ClassTree =
+        {
+            "[matg] - Match Globals 1 ",
+            @" globals\globals 2 E1740000",
+            "[sky] - Sky 1 ",
+            @" scenarios\skies\sky 2 E1740001",
+            "[bitm] - Bitmap 1 ",
+            @" scenarios\skies\bitmaps\clouds 3 E1740002",
+            @" scenarios\skies\bitmaps\stars 3 E1740003",
+            "[fog] - Cluster Fog 1 ",
+            " lone 2 E1740004",
+        };
+
+        /// <summary>
+        /// The tree by folder, as Outline lists it; the leaves end in the classes as the map's
+        /// IndexEntry.Class gives them.
+        /// </summary>
+        public static string[] FolderTree(string sky, string fog)
+        {
+            return new[]
+            {
+                "globals 1 ",
+                " globals.matg 2 E1740000",
+                "scenarios 1 ",
+                " skies 1 ",
+                "  sky." + sky + " 2 E1740001",
+                "  bitmaps 1 ",
+                "   clouds.bitm 3 E1740002",
+                "   stars.bitm 3 E1740003",
+                "lone." + fog + " 2 E1740004",
+            };
+        }
+
+        /// <summary>
         /// Lists a tree one node a line: depth, text, image index and Tag in hex.
         /// </summary>
         public static List<string> Outline(IEnumerable<TreeNode> nodes, string indent = "")

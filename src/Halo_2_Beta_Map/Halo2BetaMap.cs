@@ -153,6 +153,72 @@ namespace Abide_AddOn_API.Halo_2_Beta_Map {
 
         #region "Constructors"
         public Halo2BetaMap() { }
+
+        /// <summary>
+        /// Loads the map file at FileLocation and keeps it open in IO until Dispose.
+        /// </summary>
+        public Halo2BetaMap(string FileLocation) {
+            fileLocation = FileLocation;
+            io = new IO.HaloIO(FileLocation);
+
+            io.BaseStream.Position = 4;
+            mHeader.version = io.ReadInt32();
+            mHeader.fileSize = io.ReadInt32();
+            io.ReadInt32();
+            mHeader.indexOffset = io.ReadInt32();
+            mHeader.indexSize = io.ReadInt32();
+            mHeader.metaSize = io.ReadInt32();
+            mHeader.nonRawSize = io.ReadInt32();
+            mHeader.mapOrigin = io.ReadChars(256);
+            mHeader.build = io.ReadChars(32);
+            io.BaseStream.Position = 344;
+            mHeader.crazyOffset = io.ReadInt32();
+            mHeader.crazySize = io.ReadInt32();
+            mHeader.strings128TableOffset = io.ReadInt32();
+            mHeader.stringsCount = io.ReadInt32();
+            mHeader.stringTableSize = io.ReadInt32();
+            mHeader.stringTableIndexOffset = io.ReadInt32();
+            mHeader.stringTableOffset = io.ReadInt32();
+            io.BaseStream.Position = 408;
+            mHeader.mapName = io.ReadChars(32);
+
+            io.BaseStream.Position = mHeader.indexOffset;
+            mIHeader.indexHeaderOffset = mHeader.indexOffset;
+            mIHeader.metaStart = mHeader.indexOffset + mHeader.indexSize;
+            mIHeader.primaryMagicConstant = io.ReadInt32();
+            io.BaseStream.Position += 8;
+            mIHeader.objectCount = io.ReadInt32();
+            io.ReadInt32();
+
+            // The object entries follow the index header; the first one is the matg tag.
+            objects = new OBJECT_ENTRY[mIHeader.objectCount];
+            for (int k = 0; k < objects.Length; k++) {
+                objects[k].tag = io.ReadChars(4);
+                objects[k].parentTag = io.ReadChars(4);
+                objects[k].grandparentTag = io.ReadChars(4);
+                objects[k].id = io.ReadInt32();
+                objects[k].pathOffset = io.ReadInt32();
+                objects[k].metaOffset = io.ReadInt32();
+                objects[k].metaLength = io.ReadInt32();
+                io.ReadInt32();
+            }
+            mIHeader.matgOffset = objects[0].metaOffset;
+
+            fileList = new string[objects.Length];
+            for (int k = 0; k < fileList.Length; k++) {
+                fileList[k] = io.ReadZeroTerminatedString(objects[k].pathOffset - PrimaryMagic);
+            }
+            stringIDs = io.ReadStringTable(mHeader.stringTableIndexOffset, mHeader.stringTableOffset, mHeader.stringsCount);
+            string128s = new string[mHeader.stringsCount];
+            for (int k = 0; k < string128s.Length; k++) {
+                string128s[k] = io.ReadZeroTerminatedString(mHeader.strings128TableOffset + k * 128);
+            }
+
+            indexEntries = new IndexEntry[objects.Length];
+            for (int k = 0; k < indexEntries.Length; k++) {
+                indexEntries[k] = new IndexEntry(objects[k], SecondaryMagic, fileList[k]);
+            }
+        }
         #endregion
 
         #region "Functions"
