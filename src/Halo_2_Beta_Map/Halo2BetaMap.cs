@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using MAP_HEADER = Abide_AddOn_API.Halo_2_Map.MAP_HEADER;
 
 namespace Abide_AddOn_API.Halo_2_Beta_Map {
     /// <summary>
@@ -161,26 +162,7 @@ namespace Abide_AddOn_API.Halo_2_Beta_Map {
             fileLocation = FileLocation;
             io = new IO.HaloIO(FileLocation);
 
-            io.BaseStream.Position = 4;
-            mHeader.version = io.ReadInt32();
-            mHeader.fileSize = io.ReadInt32();
-            io.ReadInt32();
-            mHeader.indexOffset = io.ReadInt32();
-            mHeader.indexSize = io.ReadInt32();
-            mHeader.metaSize = io.ReadInt32();
-            mHeader.nonRawSize = io.ReadInt32();
-            mHeader.mapOrigin = io.ReadChars(256);
-            mHeader.build = io.ReadChars(32);
-            io.BaseStream.Position = 344;
-            mHeader.crazyOffset = io.ReadInt32();
-            mHeader.crazySize = io.ReadInt32();
-            mHeader.strings128TableOffset = io.ReadInt32();
-            mHeader.stringsCount = io.ReadInt32();
-            mHeader.stringTableSize = io.ReadInt32();
-            mHeader.stringTableIndexOffset = io.ReadInt32();
-            mHeader.stringTableOffset = io.ReadInt32();
-            io.BaseStream.Position = 408;
-            mHeader.mapName = io.ReadChars(32);
+            mHeader = MAP_HEADER.Read(io);
 
             io.BaseStream.Position = mHeader.indexOffset;
             mIHeader.indexHeaderOffset = mHeader.indexOffset;

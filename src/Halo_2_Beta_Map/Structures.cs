@@ -1,27 +1,5 @@
 namespace Abide_AddOn_API.Halo_2_Beta_Map {
     /// <summary>
-    /// The 2048-byte map header.
-    /// </summary>
-    public struct MAP_HEADER {
-        public int version;
-        public int fileSize;
-        public int indexOffset;
-        public int indexSize;
-        public int metaSize;
-        public int nonRawSize;
-        public char[] mapOrigin;
-        public char[] build;
-        public int crazyOffset;
-        public int crazySize;
-        public int strings128TableOffset;
-        public int stringsCount;
-        public int stringTableSize;
-        public int stringTableIndexOffset;
-        public int stringTableOffset;
-        public char[] mapName;
-    }
-
-    /// <summary>
     /// The index header, with the offsets the loader works out from it.
     /// </summary>
     public struct INDEX_TABLE_HEADER {

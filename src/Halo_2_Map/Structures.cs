@@ -1,6 +1,7 @@
 namespace Abide_AddOn_API.Halo_2_Map {
 	/// <summary>
-	/// The 2048-byte map header.
+	/// The 2048-byte map header. Halo2BetaMap keeps its header in it too, without the fields after
+	/// mapName, which the beta does not have.
 	/// </summary>
 	public struct MAP_HEADER {
 		public int version;
@@ -25,6 +26,35 @@ namespace Abide_AddOn_API.Halo_2_Map {
 		public int fileTableSize;
 		public int filesIndex;
 		public int signature;
+
+		/// <summary>
+		/// Reads the fields that both map types keep at the same offsets, version to mapName, and
+		/// leaves the reader right after mapName.
+		/// </summary>
+		internal static MAP_HEADER Read(IO.HaloIO io) {
+			MAP_HEADER header = new MAP_HEADER();
+			io.BaseStream.Position = 4;
+			header.version = io.ReadInt32();
+			header.fileSize = io.ReadInt32();
+			io.ReadInt32();
+			header.indexOffset = io.ReadInt32();
+			header.indexSize = io.ReadInt32();
+			header.metaSize = io.ReadInt32();
+			header.nonRawSize = io.ReadInt32();
+			header.mapOrigin = io.ReadChars(256);
+			header.build = io.ReadChars(32);
+			io.BaseStream.Position = 344;
+			header.crazyOffset = io.ReadInt32();
+			header.crazySize = io.ReadInt32();
+			header.strings128TableOffset = io.ReadInt32();
+			header.stringsCount = io.ReadInt32();
+			header.stringTableSize = io.ReadInt32();
+			header.stringTableIndexOffset = io.ReadInt32();
+			header.stringTableOffset = io.ReadInt32();
+			io.BaseStream.Position = 408;
+			header.mapName = io.ReadChars(32);
+			return header;
+		}
 	}
 
 	/// <summary>
