@@ -628,6 +628,7 @@ namespace Abide_AddOn_API.Classes
         {
             RegistryKey sw = Registry.CurrentUser.OpenSubKey("Software", true);
             CreateRecentMapsKey();
+            sw.Close();
             CreateDebugIpValue();
 
             //CE Paths
@@ -670,6 +671,7 @@ namespace Abide_AddOn_API.Classes
         {
             RegistryKey sw = Registry.CurrentUser.OpenSubKey("Software", true);
             CreateRecentMapsKey();
+            sw.Close();
             CreateDebugIpValue();
 
             //CE Paths
@@ -711,12 +713,13 @@ namespace Abide_AddOn_API.Classes
         private static void CreateRecentMapsKey()
         {
             RegistryKey sw = Registry.CurrentUser.OpenSubKey("Software", true);
-            sw.CreateSubKey(@"Xbox\HaloCE\Recent Files");
-            sw.CreateSubKey(@"Xbox\Halo2\Recent Files");
-            sw.CreateSubKey(@"Xbox\Halo2 Beta\Recent Files");
-            sw.CreateSubKey(@"Xbox 360\Halo3\Recent Files");
-            sw.CreateSubKey(@"Xbox 360\Halo3 Beta\Recent Files");
-            sw.CreateSubKey(@"Xbox 360\Halo Reach\Recent Files");
+            sw.CreateSubKey(@"Xbox\HaloCE\Recent Files").Close();
+            sw.CreateSubKey(@"Xbox\Halo2\Recent Files").Close();
+            sw.CreateSubKey(@"Xbox\Halo2 Beta\Recent Files").Close();
+            sw.CreateSubKey(@"Xbox 360\Halo3\Recent Files").Close();
+            sw.CreateSubKey(@"Xbox 360\Halo3 Beta\Recent Files").Close();
+            sw.CreateSubKey(@"Xbox 360\Halo Reach\Recent Files").Close();
+            sw.Close();
         }
 
         /// <summary>
