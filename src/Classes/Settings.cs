@@ -626,9 +626,7 @@ namespace Abide_AddOn_API.Classes
         /// </summary>
         public static void CreateSharedKeys()
         {
-            RegistryKey sw = Registry.CurrentUser.OpenSubKey("Software", true);
             CreateRecentMapsKey();
-            sw.Close();
             CreateDebugIpValue();
 
             //CE Paths
@@ -669,9 +667,7 @@ namespace Abide_AddOn_API.Classes
         /// </summary>
         public static void CreateSharedKeys(bool Overwrite)
         {
-            RegistryKey sw = Registry.CurrentUser.OpenSubKey("Software", true);
             CreateRecentMapsKey();
-            sw.Close();
             CreateDebugIpValue();
 
             //CE Paths
