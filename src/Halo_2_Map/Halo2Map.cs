@@ -192,7 +192,7 @@ namespace Abide_AddOn_API.Halo_2_Map {
 		}
 		#endregion
 
-		#region "contructors"
+		#region "Constructors"
 		public Halo2Map() {
 
 		}
