@@ -246,10 +246,7 @@ namespace Abide_AddOn_API.Halo_2_Map {
 
 			fileList = io.ReadStringTable(mHeader.filesIndex, mHeader.fileTableOffset, mHeader.fileCount);
 			stringIDs = io.ReadStringTable(mHeader.stringTableIndexOffset, mHeader.stringTableOffset, mHeader.stringsCount);
-			string128s = new string[mHeader.stringsCount];
-			for (int k = 0; k < string128s.Length; k++) {
-				string128s[k] = io.ReadZeroTerminatedString(mHeader.strings128TableOffset + k * 128);
-			}
+			string128s = io.ReadString128Table(mHeader.strings128TableOffset, mHeader.stringsCount);
 
 			indexEntries = new IndexEntry[objects.Length];
 			for (int k = 0; k < indexEntries.Length; k++) {

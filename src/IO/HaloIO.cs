@@ -40,5 +40,16 @@ namespace Abide_AddOn_API.IO {
 			}
 			return result;
 		}
+
+		/// <summary>
+		/// Reads Count zero-padded strings of 128 bytes each, the first at Offset.
+		/// </summary>
+		public string[] ReadString128Table(int Offset, int Count) {
+			string[] result = new string[Count];
+			for (int k = 0; k < Count; k++) {
+				result[k] = ReadZeroTerminatedString(Offset + k * 128);
+			}
+			return result;
+		}
 	}
 }
